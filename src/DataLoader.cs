@@ -7,6 +7,6 @@ public class DataLoader : MonoBehaviour {
 	/// </summary>
 	void Awake () {
 		// Runs in Awake so data is loaded before any Start reads it.
-		GameData.LoadDataFromXML ();
+		Serializador.DeserializeGameDataFromXML ();
 	}
 }

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using Assets.Scripts;
-using Assets.Scripts.Light;
 
 /// <summary>
 /// End-of-level results screen; Start decides stars, saved progress, ads or purchase prompts from

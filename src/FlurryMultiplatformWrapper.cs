@@ -15,9 +15,9 @@ public static class FlurryMultiplatformWrapper
 		FlurryAnalytics.logEvent(eventName,isTimed);
 		DebugLogEvent(eventName,new Dictionary<string, string>());
 	}
-	public static void LogEventWithParameters(string eventName, Dictionary<string,string> parameters,bool isTimed)
+	public static void LogEventWithParameters(string eventName, Dictionary<string,string> parameters,bool withTimer)
 	{
-		FlurryAnalytics.logEvent(eventName,parameters,isTimed);
+		FlurryAnalytics.logEvent(eventName,parameters,withTimer);
 		DebugLogEvent(eventName,parameters);
 	}
 	

@@ -370,8 +370,8 @@ public class GameManager : IInputReceivable, IServiceProvider
         int faseAtual = Util.GetNumeroFase();
         SaveSystem.SetLevelState(faseAtual, (Enums.LevelStates)stars);
 
-        // Levels are numbered below 40; the last level unlocks nothing after it.
-        if (faseAtual + 1 < 40)
+        // Levels are numbered 1 to TOTAL_LEVEL_QUANTITY; the last level unlocks nothing after it.
+        if (faseAtual + 1 <= Constantes.TOTAL_LEVEL_QUANTITY)
         {
             SaveSystem.SetLevelState(faseAtual + 1, Enums.LevelStates.Unlocked_NoStars);
         }

@@ -24,10 +24,10 @@ public sealed class Preferences
 
 	static string GetFilePath()
 	{
-		// This logs the LocalApplicationData path, but the file is read and written under
-		// Personal, so the logged path is not where the file goes.
-		Debug.Log ("Path= " + Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), PREFERENCES_FILENAME) );
-		return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), PREFERENCES_FILENAME);		
+		// Logs the path the file is read from and written to, under Personal.
+		string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), PREFERENCES_FILENAME);
+		Debug.Log ("Path= " + path);
+		return path;
 	}
 
     static Preferences CreateFromFile()

@@ -1,0 +1,10 @@
+public interface IBannerProvider
+{
+	void ShowBanner();
+
+	bool IsBannerShown();
+
+	void HideBanner();
+
+	int GetBannerPriority();
+}
