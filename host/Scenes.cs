@@ -245,15 +245,16 @@ public static class Scenes
 	}
 
 	/// <summary>One layout for every level: the cannon on the left, three allies behind it, and
-	/// the enemies to the right (two soldiers, a tank, a helicopter and an airplane).</summary>
+	/// the enemies to the right (two soldiers, a tank, a helicopter and an airplane). The ground's
+	/// top is at y = -0.5, where the complete trajectory's drawn path ends.</summary>
 	private static void BuildLevel(int number, GameObject[] shells, GameObject effect, GameObject hud, GameObject endLevel)
 	{
 		GameObject ground = Root("Ground", typeof(BoxCollider));
-		ground.transform.position = new Vector3(0f, -3f, 0f);
+		ground.transform.position = new Vector3(0f, -1.5f, 0f);
 		ground.GetComponent<BoxCollider>().size = new Vector3(40f, 2f, 1f);
 
 		GameObject cannon = Root("Cannon", typeof(Cannon));
-		cannon.transform.position = new Vector3(-6f, -1.5f, 0f);
+		cannon.transform.position = new Vector3(-6f, 0f, 0f);
 		Sprite(cannon, "Barrel", 0f, 0.3f);
 		Child(cannon, "Hole", 0f, 0.6f);
 		Set(cannon.GetComponent<Cannon>(), "mProjectiles", shells);
@@ -267,12 +268,12 @@ public static class Scenes
 
 		GameObject[] units =
 		{
-			Unit<Soldier>("Ally1", -8.2f, -1.75f, Soldier.Faction.Ally),
-			Unit<Soldier>("Ally2", -7.7f, -1.75f, Soldier.Faction.Ally),
-			Unit<Soldier>("Ally3", -7.2f, -1.75f, Soldier.Faction.Ally),
-			Unit<Soldier>("Enemy1", 1.5f, -1.75f, Soldier.Faction.Enemy),
-			Unit<Soldier>("Enemy2", 2.5f, -1.75f, Soldier.Faction.Enemy),
-			Unit<Tank>("Tank", 5f, -1.6f, Soldier.Faction.Enemy),
+			Unit<Soldier>("Ally1", -8.2f, -0.25f, Soldier.Faction.Ally),
+			Unit<Soldier>("Ally2", -7.7f, -0.25f, Soldier.Faction.Ally),
+			Unit<Soldier>("Ally3", -7.2f, -0.25f, Soldier.Faction.Ally),
+			Unit<Soldier>("Enemy1", 1.5f, -0.25f, Soldier.Faction.Enemy),
+			Unit<Soldier>("Enemy2", 2.5f, -0.25f, Soldier.Faction.Enemy),
+			Unit<Tank>("Tank", 5f, -0.1f, Soldier.Faction.Enemy),
 			Unit<Helicopter>("Helicopter", 0.5f, 1.5f, Soldier.Faction.Enemy),
 			Unit<Airplane>("Airplane", 4f, 3f, Soldier.Faction.Enemy)
 		};

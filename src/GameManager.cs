@@ -265,12 +265,13 @@ public class GameManager : IInputReceivable, IServiceProvider
         {
             TutorialActivationManager.View(_tipoTutorial);
         }
-        // Only the first call shows the end screen and plays the sound.
+        // Only the first call shows the end screen, and only a win plays the victory sound, so it
+        // does not cut off the defeat sound CheckWin plays.
         if (this.Finished == false)
         {
             this.Finished = true;
             LayerManager.Instance.AddLayerOnTop(this.mEndLevel, true);
-            SoundFxManager.Instance.PlayVitoria();
+            if (success) SoundFxManager.Instance.PlayVitoria();
         }
 
     }

@@ -24,7 +24,9 @@ public abstract class GameTest
 		if (AssemblyLoadContext.GetLoadContext(GetType().Assembly) != AssemblyLoadContext.Default) return false;
 		string data = Directory.CreateTempSubdirectory("game-test-").FullName;
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
+		// Preferences live in the Personal folder, $HOME/Documents, which must exist to be found.
 		Environment.SetEnvironmentVariable("HOME", data);
+		Directory.CreateDirectory(Path.Combine(data, "Documents"));
 		FreshContext context = new FreshContext();
 		try
 		{

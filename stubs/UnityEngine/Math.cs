@@ -108,6 +108,7 @@ namespace UnityEngine
 		{
 			Vector3 a = from.normalized;
 			Vector3 b = to.normalized;
+			if (a == Vector3.zero || b == Vector3.zero) return identity;
 			float dot = Mathf.Clamp(Vector3.Dot(a, b), -1f, 1f);
 			Vector3 axis = Vector3.Cross(a, b);
 			if (axis.sqrMagnitude < 1e-12f)

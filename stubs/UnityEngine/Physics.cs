@@ -27,17 +27,8 @@ namespace UnityEngine
 		public GameObject gameObject => collider.gameObject;
 	}
 
-	public class Collider : Component
+	public class Collider : Behaviour
 	{
-		[SerializeField]
-		private bool m_Enabled = true;
-
-		public bool enabled
-		{
-			get { return m_Enabled; }
-			set { m_Enabled = value; }
-		}
-
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -166,16 +157,8 @@ namespace UnityEngine
 		}
 	}
 
-	public class Renderer : Component
+	public class Renderer : Behaviour
 	{
-		[SerializeField]
-		private bool m_Enabled = true;
-
-		public bool enabled
-		{
-			get { return m_Enabled; }
-			set { m_Enabled = value; }
-		}
 	}
 
 	public class MeshRenderer : Renderer
