@@ -28,18 +28,12 @@ namespace Soomla.Store
 
 	public static class SoomlaStore
 	{
-		private const int BILLING_UNAVAILABLE = 3;
+		private const int UNKNOWN_PRODUCT = 3;
 		private static readonly HashSet<string> paidProducts = new HashSet<string>();
 
-		/// <summary>Online: keeps the catalogue and reports ready a frame later. Offline: billing is
-		/// unavailable, so it reports a store error a frame later and stays uninitialized.</summary>
+		/// <summary>Keeps the catalogue and reports ready a frame later.</summary>
 		public static void Initialize(IStoreAssets assets)
 		{
-			if (Application.internetReachability == NetworkReachability.NotReachable)
-			{
-				Engine.Post(() => StoreEvents.RaiseError(BILLING_UNAVAILABLE));
-				return;
-			}
 			StoreInfo.Goods = assets.GetGoods() ?? new VirtualGood[0];
 			Engine.Post(StoreEvents.RaiseInitialized);
 		}
@@ -48,12 +42,13 @@ namespace Soomla.Store
 		public static void BuyMarketItem(string productId, string payload)
 		{
 			PurchasableVirtualItem item = StoreInfo.GetItemByProductId(productId);
-			if (item == null) Engine.Post(() => StoreEvents.RaiseError(BILLING_UNAVAILABLE));
+			if (item == null) Engine.Post(() => StoreEvents.RaiseError(UNKNOWN_PRODUCT));
 			else if (paidProducts.Contains(productId)) Engine.Post(() => StoreEvents.RaisePurchased(item, payload));
 			else Engine.Post(() => StoreEvents.RaiseCancelled(item));
 		}
 
-		/// <summary>A frame later: reports each paid product as purchased, then the restore as finished.</summary>
+		/// <summary>A frame later: reports each paid product as purchased, then the restore as
+		/// finished, which fails if the network is gone by then.</summary>
 		public static void RestoreTransactions()
 		{
 			Engine.Post(() =>
@@ -63,7 +58,7 @@ namespace Soomla.Store
 					PurchaseWithMarket market = good.PurchaseType as PurchaseWithMarket;
 					if (market != null && paidProducts.Contains(market.MarketItem.ProductId)) StoreEvents.RaisePurchased(good, "");
 				}
-				StoreEvents.RaiseRestoreFinished(true);
+				StoreEvents.RaiseRestoreFinished(Application.internetReachability != NetworkReachability.NotReachable);
 			});
 		}
 
