@@ -24,7 +24,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public ContactPoint[] contacts;
-		public GameObject gameObject => collider.gameObject;
 	}
 
 	public class Collider : Behaviour
@@ -206,7 +205,6 @@ namespace UnityEngine
 
 		public void SetVertexCount(int count) => Array.Resize(ref positions, count);
 		public void SetPosition(int index, Vector3 position) => positions[index] = position;
-		public Vector3 GetPosition(int index) => positions[index];
 	}
 
 	/// <summary>Orthographic, looking down +z.</summary>

@@ -14,7 +14,6 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1f;
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		/// <summary>Game time: it stands still while timeScale is 0.</summary>
 		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
@@ -31,13 +30,11 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27
 	}
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -65,14 +62,12 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork
 	}
 
 	public enum RuntimePlatform
 	{
 		Android = 11,
-		IPhonePlayer = 8,
 		WP8Player = 20
 	}
 
@@ -184,7 +179,6 @@ namespace UnityEngine
 
 	public enum ScreenOrientation
 	{
-		Portrait = 1,
 		LandscapeLeft = 3,
 		AutoRotation = 5
 	}
