@@ -6,6 +6,7 @@ using UnityEngine;
 
 public static class Scenes
 {
+	/// <summary>Levels that show the tank, helicopter and airplane tutorials (TipoTutorial 1 to 3).</summary>
 	private static readonly int[] TutorialLevels = { 2, 3, 4 };
 
 	public static void Register()
@@ -286,7 +287,7 @@ public static class Scenes
 		units[5].GetComponent<BoxCollider>().size = new Vector3(1f, 0.8f, 1f);
 
 		Helicopter helicopter = units[6].GetComponent<Helicopter>();
-		Set(helicopter, "mDirecao", Enum.ToObject(typeof(Helicopter).GetField("mDirecao", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).FieldType, 1));
+		Set(helicopter, "mDirecao", 1); // Horizontal
 		Set(helicopter, "mVel", -0.5f);
 		Set(helicopter, "mPosicionadorMin", Marker("HelicopterMin", 0f, 1.5f));
 		Set(helicopter, "mPosicionadorMax", Marker("HelicopterMax", 1f, 1.5f));
@@ -308,8 +309,7 @@ public static class Scenes
 		Set(gameManager, "mOneStarPercentage", 70f);
 		Set(gameManager, "mTwoStarsPercentage", 80f);
 		Set(gameManager, "mThreeStarsPercentage", 95f);
-		int tutorial = Array.IndexOf(TutorialLevels, number) + 1;
-		Set(gameManager, "_tipoTutorial", (Enums.TipoTutorial)tutorial);
+		Set(gameManager, "_tipoTutorial", Array.IndexOf(TutorialLevels, number) + 1);
 		Set(managers.GetComponent<AimAssistant>(), "mParabolaComponent", ScriptableObject.CreateInstance<AimParabolaComponent>());
 		GameObject score = Root("ScoreManager", typeof(ScoreManager));
 		Set(score.GetComponent<ScoreManager>(), "mPointsPerEnemy", 10);
