@@ -40,6 +40,7 @@ public abstract class GameTest
 		finally
 		{
 			context.Unload();
+			Directory.Delete(data, true);
 		}
 		return true;
 	}
