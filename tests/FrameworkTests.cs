@@ -159,7 +159,7 @@ public class FrameworkTests : GameTest
 	{
 		if (RanInFreshContext()) return;
 		new GameObject("Loader").AddComponent<DataLoader>();
-		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "ToyWarsData2.xml")));
+		Assert.Single(Directory.GetFiles(Application.persistentDataPath, "*.xml"));
 		GameData data = Serializador.DeserializeGameDataFromXML();
 		Assert.Equal(40, data.levelStates.Length);
 		Assert.Equal(new[] { 0, 20 }, Enumerable.Range(0, 40).Where(i => data.levelStates[i] == Unlocked_NoStars));

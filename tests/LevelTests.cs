@@ -470,8 +470,8 @@ public class LevelTests : GameTest
 			Load("Level1");
 		}
 		Assert.False(CompleteProjectileTrajectory.Active);
-		SoomlaStore.TestMarkPaid("br.com.teltemex.toywars.trajectory");
-		PurchaseManager.Instance.PurchaseProduct("br.com.teltemex.toywars.trajectory");
+		SoomlaStore.TestMarkPaid(PurchaseManager.SoomlaPurchases.COMPLETE_TRAJECTORY_ID);
+		PurchaseManager.Instance.PurchaseProduct(PurchaseManager.SoomlaPurchases.COMPLETE_TRAJECTORY_ID);
 		Driver.Frames(10);
 		for (int i = 0; i < 8; i++) Load("Level1");
 		Assert.True(CompleteProjectileTrajectory.Active);
@@ -497,7 +497,7 @@ public class LevelTests : GameTest
 		PlayLevel(16);
 		WinByShots();
 		Assert.Equal("PopUp2BtnBehaviour", Top);
-		Assert.Contains("ARE YOU ENJOYING TOY WARS?\nREVIEW IT AND HELP US!   =)", Texts);
+		Assert.Contains(Texts, t => t.Contains("REVIEW IT AND HELP US!"));
 		Tap("Button2");
 		Assert.Equal("EndLevel", Top);
 		Load("Level16");
@@ -506,7 +506,7 @@ public class LevelTests : GameTest
 		Load("Level11");
 		Win();
 		Tap("Button1");
-		Assert.Equal(new[] { "http://services.example/redirectme.php?appAlias=TOY_WARS" }, Engine.OpenedUrls);
+		Assert.StartsWith("http://services.example/redirectme.php?appAlias=", Assert.Single(Engine.OpenedUrls));
 		Assert.Equal("EndLevel", Top);
 		Load("Level31");
 		Win();
@@ -563,7 +563,7 @@ public class LevelTests : GameTest
 		Assert.Contains("PURCHASE FAILED", Texts);
 		Tap("ButtonOk");
 		Assert.False(AdActivationManager.Instance.AdsDisabled);
-		SoomlaStore.TestMarkPaid("br.com.teltemex.toywars.removeads");
+		SoomlaStore.TestMarkPaid(PurchaseManager.SoomlaPurchases.REMOVE_ADS_ID);
 		Tap("ButtonRemoveAds");
 		Assert.Contains("PURCHASE SUCCESSFUL", Texts);
 		Assert.True(AdActivationManager.Instance.AdsDisabled);

@@ -6,7 +6,7 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-	private const string Product = "br.com.teltemex.toywars.";
+	private static readonly string[] AllProducts = { PurchaseManager.SoomlaPurchases.GOLDEN_ARMY_ID, PurchaseManager.SoomlaPurchases.REMOVE_ADS_ID, PurchaseManager.SoomlaPurchases.COMPLETE_TRAJECTORY_ID };
 	private const string Videos = "VideosToUnlockYellowCampaign";
 
 	[Fact]
@@ -215,14 +215,14 @@ public class MenuTests : GameTest
 		if (RanInFreshContext()) return;
 		StartGame();
 		PurchaseManager.Instance.RestorePurchases();
-		PurchaseManager.Instance.PurchaseProduct(Product + "yellowcampaign");
+		PurchaseManager.Instance.PurchaseProduct(PurchaseManager.SoomlaPurchases.GOLDEN_ARMY_ID);
 		Assert.Equal(new[] { "RESTORING...", "CONNECTION ERROR" }, Popups());
 		PurchaseManager.Instance.RestorePurchases();
 		Assert.Equal(new[] { "RESTORING...", "CONNECTION ERROR", "CONNECTION ERROR" }, Popups());
 		Driver.Frames(2);
 		Assert.Equal("RESTORATION SUCCESSFUL", Popups().Last());
 
-		PurchaseManager.Instance.PurchaseProduct(Product + "trajectory");
+		PurchaseManager.Instance.PurchaseProduct(PurchaseManager.SoomlaPurchases.COMPLETE_TRAJECTORY_ID);
 		PurchaseManager.Instance.RestorePurchases();
 		Assert.Equal(new[] { "PURCHASING...", "CONNECTION ERROR" }, Popups().Skip(Popups().Length - 2));
 		Driver.Frames(2);
@@ -234,7 +234,7 @@ public class MenuTests : GameTest
 	public void RestoredPurchasesGrantTheirEntitlements()
 	{
 		if (RanInFreshContext()) return;
-		foreach (string p in new[] { "yellowcampaign", "removeads", "trajectory" }) SoomlaStore.TestMarkPaid(Product + p);
+		foreach (string p in AllProducts) SoomlaStore.TestMarkPaid(p);
 		StartGame();
 		Driver.Wait(1f);
 		Assert.True(AdsMediator.Instance.IsBannerShown());
@@ -255,7 +255,7 @@ public class MenuTests : GameTest
 	public void PaidPurchasesUnlockYellowRemoveAdsAndBuyTheTrajectory()
 	{
 		if (RanInFreshContext()) return;
-		foreach (string p in new[] { "yellowcampaign", "removeads", "trajectory" }) SoomlaStore.TestMarkPaid(Product + p);
+		foreach (string p in AllProducts) SoomlaStore.TestMarkPaid(p);
 		StartGame();
 		Tap("ButtonPlay");
 		Tap("ButtonBuy");
