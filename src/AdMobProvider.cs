@@ -85,6 +85,8 @@ public class AdMobProvider : IAdProvider, IBannerProvider, IInterstitialProvider
         {
             this.mWaitingBannerLoadedEvent = false;
             Debug.Log("AdMob Banner Loaded");
+            // A banner hidden by HideBanner stays hidden through later loads until shown again.
+            this.mBanner.Show();
             this.mIsBannerShown = true;
         }
     }
@@ -96,10 +98,10 @@ public class AdMobProvider : IAdProvider, IBannerProvider, IInterstitialProvider
 
     public void HideBanner()
     {
-        // A banner that is still loading is not hidden here. It becomes shown once its load
-        // finishes.
-        if (this.IsBannerShown())
+        // A banner that is still loading is hidden too, so its load finishing does not show it.
+        if (this.IsBannerShown() || this.mWaitingBannerLoadedEvent)
         {
+            this.mWaitingBannerLoadedEvent = false;
             this.mBanner.Hide();
             this.mIsBannerShown = false;
         }

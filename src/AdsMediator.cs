@@ -89,19 +89,13 @@ public class AdsMediator : MonoBehaviour
     }
 
     /// <summary>
-    /// Interstitial and video order is shuffled through a random comparer. Banners are ordered by
-    /// ascending GetBannerPriority.
+    /// Interstitial and video order is shuffled by a random key per provider. Banners are ordered
+    /// by ascending GetBannerPriority.
     /// </summary>
     private void SortProviderArrays()
     {
-        mInterstitialProviderArray.Sort((a, b) =>
-        {
-            return Random.Range(-1, 2);
-        });
-        mVideoProvidersArray.Sort((a, b) =>
-        {
-            return Random.Range(-1, 2);
-        });
+        mInterstitialProviderArray = new List<IInterstitialProvider>(mInterstitialProviderArray.NewOrderBy(provider => Random.Range(0f, 1f)));
+        mVideoProvidersArray = new List<IVideoProvider>(mVideoProvidersArray.NewOrderBy(provider => Random.Range(0f, 1f)));
         mBannerProvidersArray.Sort((a, b) =>
         {
             return a.GetBannerPriority() - b.GetBannerPriority();
@@ -225,16 +219,17 @@ public class AdsMediator : MonoBehaviour
         {
             if (mInterstitialProviderArray[index].IsInterstitialCached())
             {
+                IInterstitialProvider provider = mInterstitialProviderArray[index];
                 mWaitingProviderReturn = true;
                 // The timeout and the provider callback race. The flag lets only the first one
                 // through, so no answer within 3 s counts as a failure.
                 mProviderReturnTimeOutRoutine = AsyncManager.ExecuteAction(null, PROVIDER_RETURN_TIMEOUT, () =>
                 {
-                    InterstitialProviderReturn(index, callback, false);
+                    InterstitialProviderReturn(provider, callback, false);
                 });
                 mInterstitialProviderArray[index].ShowInterstitial(result =>
                 {
-                    InterstitialProviderReturn(index, callback, result);
+                    InterstitialProviderReturn(provider, callback, result);
                 });
             }
             else
@@ -253,7 +248,7 @@ public class AdsMediator : MonoBehaviour
     /// Handles only the first return per attempt. The other one finds mWaitingProviderReturn false
     /// and does nothing.
     /// </summary>
-    private void InterstitialProviderReturn(int index, Action<bool, Type> callback, bool result)
+    private void InterstitialProviderReturn(IInterstitialProvider master, Action<bool, Type> callback, bool result)
     {
         if (mWaitingProviderReturn)
         {
@@ -268,8 +263,7 @@ public class AdsMediator : MonoBehaviour
             // restart, so the next interstitial waits a full cooldown.
             if (result)
             {
-                IInterstitialProvider master = mInterstitialProviderArray[index];
-                mInterstitialProviderArray.RemoveAt(index);
+                mInterstitialProviderArray.Remove(master);
                 mInterstitialProviderArray.Add(master);
                 if (!mInterstitialProviderArray[0].IsInterstitialCached())
                 {
@@ -283,6 +277,8 @@ public class AdsMediator : MonoBehaviour
             }
             else
             {
+                mCaching = true;
+                IsShowingInterstitial = false;
                 callback.Invoke(result, null);
             }
         }

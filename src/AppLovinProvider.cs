@@ -178,10 +178,12 @@ public class AppLovinProvider : IAdProvider, IInterstitialProvider, IVideoProvid
 
     public void HideBanner()
     {
-        if (IsBannerShown())
+        // A banner still waiting for its displayed event is hidden too, so that event is ignored.
+        if (IsBannerShown() || mWaitingBannerDisplayedEvent)
         {
             AppLovin.HideAd();
             mIsBannerShown = false;
+            mWaitingBannerDisplayedEvent = false;
         }
     }
 

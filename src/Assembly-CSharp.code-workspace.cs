@@ -80,11 +80,16 @@ public class PurchaseManager
 
 	private void HandleSoomlaStoreError(int error)
 	{
-		// Errors outside a purchase are ignored, so a store error during a restore leaves the
-		// state at Restoring until restore-finished arrives.
+		// An error during init returns to Idle so a later Initialize can retry. Other errors outside
+		// a purchase are ignored, so a store error during a restore leaves the state at Restoring
+		// until restore-finished arrives.
 		if (this.mCurrentState == PurchaseManager.ePurchaseStates.Purchasing)
 		{
 			this.FechaModalCompra("PURCHASE FAILED");
+		}
+		else if (this.mCurrentState == PurchaseManager.ePurchaseStates.Initializing)
+		{
+			this.mCurrentState = PurchaseManager.ePurchaseStates.Idle;
 		}
 	}
 

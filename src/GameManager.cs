@@ -213,9 +213,10 @@ public class GameManager : IInputReceivable, IServiceProvider
                 EndLevel(false);
             }
 
+            // With every enemy down the level is won only at one star or more.
             if (sProvider.TotalEnemies == 0)
             {
-                EndLevel(true);
+                EndLevel(this.mAlliesPercentage >= this.OneStarPercentage);
             }
         }
     }
@@ -281,8 +282,7 @@ public class GameManager : IInputReceivable, IServiceProvider
         yield return new WaitForSeconds(2.5f);
 
         var sProvider = ServiceManager.Instance.Get<SoldierProvider>();
-        // Every star branch ends the same way; below one star only an error is logged and the
-        // level never ends.
+        // Every star branch ends the same way; below one star the level is lost.
         if (sProvider.TotalEnemies == 0)
         {
             if (this.mAlliesPercentage >= this.ThreeStarsPercentage)
@@ -299,7 +299,8 @@ public class GameManager : IInputReceivable, IServiceProvider
             }
             else
             {
-                Debug.LogError("GameManager - CheckWin");
+                SoundFxManager.Instance.PlayDerrota();
+                EndLevel(false);
             }
         }
         else

@@ -91,9 +91,11 @@ public class Helicopter : Soldier {
 
     /// <summary>
     /// A hit lets the helicopter fall with gravity; it is removed after LIFE_SPAN seconds unless a
-    /// collision detonates it first.
+    /// collision detonates it first. Disabling the script ends the patrol in Update even when no
+    /// collision marked it dead; collisions and the timed removal still reach it.
     /// </summary>
     public override void Explode(Vector3 point, float radius) {
+        enabled = false;
         ItemExploded();
         SoldierProvider sp;
         //Destroi unidade.

@@ -35,12 +35,11 @@ public static class OldSaveImporter
 		try
 		{
 		XmlSerializer serializer = new XmlSerializer(typeof(GameData));
-		TextReader textReader = File.OpenText(GetOldSaveFilePath());
+		using TextReader textReader = File.OpenText(GetOldSaveFilePath());
 		// A null XmlResolver stops the reader from resolving external entities or DTDs referenced
 		// by the file.
 		XmlReader xmlReader = XmlReader.Create(textReader, new XmlReaderSettings { XmlResolver = null });
 		GameData gameData = (GameData)serializer.Deserialize(xmlReader);
-		textReader.Dispose();
 
 		// SaveSystem.Load must have run first. An old array longer than the loaded level count
 		// throws IndexOutOfRange.

@@ -58,6 +58,8 @@ namespace GoogleMobileAds.Api
 			}
 		}
 
+		public void Show() { }
+
 		public void Hide() { }
 	}
 

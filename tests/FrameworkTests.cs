@@ -35,7 +35,30 @@ public class FrameworkTests : GameTest
 		Assert.Equal("1", Driver.Find("VideosLeft").GetComponent<tk2dTextMesh>().text);
 		Assert.Equal(Enumerable.Repeat(new[] { "start 0False", "end 1Truemenu" }, 4).SelectMany(x => x), seen);
 		Assert.Contains("NO VIDEOS AVAILABLE.\nTRY AGAIN LATER.", Texts);
+
+		// A banner hidden while it still loads stays hidden.
+		AdMobProvider admob = new AdMobProvider("i", "b");
+		admob.ShowBanner();
+		admob.HideBanner();
+		Driver.Frames(2);
+		Assert.False(admob.IsBannerShown());
 		Assert.Empty(Engine.Errors);
+	}
+
+	private class FailingInterstitial : IAdProvider, IInterstitialProvider
+	{
+		public bool Cached = true;
+		public int Caches;
+
+		public bool IsInterstitialCached() => Cached;
+		public void CacheInterstitial() => Caches++;
+		public int GetInterstitialPriority() => 0;
+
+		public void ShowInterstitial(Action<bool> callback)
+		{
+			Cached = false;
+			callback(false);
+		}
 	}
 
 	[Fact]
@@ -61,6 +84,15 @@ public class FrameworkTests : GameTest
 		string[] types = shown.Where((s, i) => i % 2 == 0).ToArray();
 		Assert.Equal(3, types.Take(3).Distinct().Count(s => s.StartsWith("True ") && s.Length > 5));
 		Assert.Equal(types[0], types[3]);
+
+		// A failed show ends the attempt and caching goes on.
+		FailingInterstitial failing = new FailingInterstitial();
+		Ads.Init(new List<IAdProvider> { failing }, false, 0f);
+		Ads.ShowInterstitial((ok, type) => shown.Add(ok + " " + type?.Name));
+		Assert.Equal("False ", shown.Last());
+		Assert.False(Ads.IsShowingInterstitial);
+		Driver.Wait(7.1f);
+		Assert.NotEqual(0, failing.Caches);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -177,6 +177,15 @@ public class LevelTests : GameTest
 		AssertFallsAndBlowsUpOnLanding(plane);
 		Assert.Equal(240, score.Score);
 		Assert.Equal("0", Label("NumBombas"));
+
+		// Caught by a blast without the shell touching it, the helicopter stops patrolling and falls.
+		Load("Level1");
+		heli = Find<Helicopter>().transform;
+		Vector3 start = heli.position;
+		heli.GetComponent<Helicopter>().Explode(start, 0.5f);
+		Driver.Frames(25);
+		Assert.Equal(start.x, heli.position.x, 3);
+		Assert.True(heli.position.y < start.y - 0.5f);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -291,6 +300,22 @@ public class LevelTests : GameTest
 		Driver.Wait(4.5f);
 		Assert.Equal("EndLevel", Top);
 		Assert.Equal(3, Stars);
+
+		// Every enemy down but the allies below one star: a loss, before or after the last shot.
+		Load("Level1");
+		Kill(Ally);
+		Kill(Enemy);
+		Driver.Wait(3f);
+		Assert.Equal("EndLevel", Top);
+		Assert.Equal(0, Stars);
+		Load("Level1");
+		Miss(4);
+		Driver.Aim(-8f, 4f);
+		Kill(Ally);
+		Kill(Enemy);
+		Driver.Wait(6f);
+		Assert.Equal("EndLevel", Top);
+		Assert.Equal("defeat", Fx);
 		Assert.Empty(Engine.Errors);
 	}
 
