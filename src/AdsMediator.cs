@@ -227,7 +227,7 @@ public class AdsMediator : MonoBehaviour
                 {
                     InterstitialProviderReturn(provider, callback, false);
                 });
-                mInterstitialProviderArray[index].ShowInterstitial(result =>
+                provider.ShowInterstitial(result =>
                 {
                     InterstitialProviderReturn(provider, callback, result);
                 });
